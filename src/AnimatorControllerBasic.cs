@@ -145,7 +145,7 @@ public class AnimatorControllerBasic : MonoBehaviour
                 anim.SetInteger("State", 10);
                 UnityEngine.Debug.Log("DownSwipe entered into anim.SetInt()");
                 break;
-            case "SideSwipe":
+            case "HorizontalSwipe":
                 anim.SetInteger("State", 11);
                 UnityEngine.Debug.Log("SideSwipe entered into anim.SetInt()");
                 break;

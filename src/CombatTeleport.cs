@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.U2D;
 
 /// <summary>
 /// Dodge: moves the player along the movement direction and leaves a blood pool at the start and

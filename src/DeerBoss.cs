@@ -334,11 +334,10 @@ public class DeerBoss : BossController
 		{
 			System.Random rnd = new System.Random();
 			int randomChance = rnd.Next(0, 100);
-			// Roughly percentageOfRandomness percent of charges go to a random section; Next(1,
-			// 12) gives 1 to 11, so the twelfth section is never picked.
+			// Roughly percentageOfRandomness percent of charges go to a random section, 1 to 12.
 			if (randomChance <= percentageOfRandomness)
 			{
-				randomChance = rnd.Next(1, 12);
+				randomChance = rnd.Next(1, 13);
 
 
 				target = QuadsList[randomChance - 1].transform;
@@ -430,13 +429,12 @@ public class DeerBoss : BossController
         GetComponent<Bounce>().ChangeSpeed(MaxShadowSpeed);
         attackPoints = new Queue<Vector2>();
         System.Random rnd = new System.Random();
-        // Next(1, 6) gives patterns 1 to 5, so CompDictionary entry 6 is never used.
-        int randomChance = rnd.Next(1, 6);
+        int randomChance = rnd.Next(1, 7);
 
         int iter = 3;
         int pMod = 1;
-        // Patterns 1 to 4 use six steps that alternate bounce and charge; pattern 5 uses three
-        // steps, all bounces.
+        // Patterns 1 to 4 use six steps that alternate bounce and charge; patterns 5 and 6 use
+        // three steps, all bounces.
         if (randomChance < 5)
         {
             iter = 6;

@@ -52,21 +52,19 @@ public class MeleeAttackWheel : MonoBehaviour
                         if (CH_Phase_1)
                         {
                             Debug.LogWarning("CRIT PHASE 1");
-                            // This branch passes a positive value, which GetHit adds to the
-                            // target's HP.
-                            col.GetComponent<MobController>().GetHit(Owner.HP * (DamageMultiplier * 2.0f));
+                            col.GetComponent<MobController>().GetHit(-(Owner.HP * (DamageMultiplier * 2.0f)));
                         }
                         else if (CH_Phase_2)
                         {
                             Debug.LogWarning("CRIT PHASE 2");
-                            col.GetComponent<MobController>().GetHit(Owner.HP * (DamageMultiplier * 3.0f));
+                            col.GetComponent<MobController>().GetHit(-(Owner.HP * (DamageMultiplier * 3.0f)));
                         }
                         else
                         {
                             Debug.LogWarning("NO CRITICAL");
                             // Example: owner HP 80 with multiplier 0.1 gives 8, or 16 and 24 at
                             // crit levels 1 and 2.
-                            col.GetComponent<MobController>().GetHit(Owner.HP * DamageMultiplier);
+                            col.GetComponent<MobController>().GetHit(-(Owner.HP * DamageMultiplier));
                         }
                     }
                 }

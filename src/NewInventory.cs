@@ -62,9 +62,7 @@ public class NewInventory : MonoBehaviour
             if (!Spells[i])
             {
                 Spells[i] = spell;
-                // The event is raised with no null check, so a listener must be subscribed before
-                // a spell is added.
-                OnSpellAdded(i, spell);
+                OnSpellAdded?.Invoke(i, spell);
                 return i;
             }
         }

@@ -57,6 +57,12 @@ public class PlayerController : MobController
             ModHealth(-slimeDamage, 0f);
         }
 
+        NewInventory inventory = GetComponent<NewInventory>();
+        if (Controls.GetInputDown(Controls.Name.Fire)) inventory.UseSelectedSpell();
+        if (Controls.GetInputDown(Controls.Name.Next)) inventory.SelectedIndex++;
+        if (Controls.GetInputDown(Controls.Name.Prev)) inventory.SelectedIndex--;
+        if (Controls.GetInputDown(Controls.Name.Heal)) GetComponent<VialManager>().UseVial();
+
         // Called every frame, so a SavePosition is queued each frame and each one records the
         // position at the time it runs, one second later.
         Invoke("SavePosition", 1f);
@@ -100,7 +106,7 @@ public class PlayerController : MobController
         state = State.Dead;
         // Vial state is passed to the reload so it survives death.
         LoadSceneManager.Instance.Reload(
-            scene: LoadSceneManager.Instance.CurrentScene, 
+            sceneName: LoadSceneManager.Instance.CurrentScene, 
             fullVials: gameObject.GetComponent<VialManager>().FullVials, 
             blood: gameObject.GetComponent<VialManager>().Blood
             );
@@ -128,6 +134,12 @@ public class PlayerController : MobController
         }
         return LastFacingVector;
     }
+
+    public float GetMana() => HP;
+
+    public float GetMaxMana() => HPMax;
+
+    public void RestoreMana(int amount) => ModHealth(amount);
 
     public int GetQuad()
     {

@@ -75,17 +75,17 @@ public class SlamAttack : MonoBehaviour
                             {
                                 Debug.LogWarning("CRIT PHASE 1");
                                 // Example with Damage 50: 100 at crit level 1, 150 at level 2.
-                                col.GetComponent<MobController>().GetHit(Damage * 2);
+                                col.GetComponent<MobController>().GetHit(-(Damage * 2));
                             }
                             else if (CH_Phase_2)
                             {
                                 Debug.LogWarning("CRIT PHASE 2");
-                                col.GetComponent<MobController>().GetHit(Damage * 3);
+                                col.GetComponent<MobController>().GetHit(-(Damage * 3));
                             }
                             else
                             {
                                 Debug.LogWarning("NO CRITICAL");
-                                col.GetComponent<MobController>().GetHit(Damage);
+                                col.GetComponent<MobController>().GetHit(-Damage);
                             }
                         }
                         else

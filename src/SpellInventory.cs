@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using DataMangement;
-
 // How the player's spells are stored
 // 5 spells per hot inventory, 4 types (blood types)
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Profiling;
 
 [Obsolete("pls no use")]
 public class TargetingController : MonoBehaviour

@@ -50,10 +50,8 @@ public class WolfMiniBossController : EnemyController {
                           rh2d => rh2d.collider);
 
         if(hits.Contains(this.player.GetComponent<Collider2D>())) {
-            // This is the squared distance, with no square root, and it is passed to CloserThan as
-            // is.
-            double dist = Math.Pow(this.transform.position.x - this.player.transform.position.x, 2) 
-                        + Math.Pow(this.transform.position.y - this.player.transform.position.y, 2);
+            double dist = Math.Sqrt(Math.Pow(this.transform.position.x - this.player.transform.position.x, 2) 
+                        + Math.Pow(this.transform.position.y - this.player.transform.position.y, 2));
 
             foreach(Collider2D hit in hits) {
                 if(hit.gameObject.GetComponent<EnemyController>() || hit.gameObject.GetComponent<Pitfall>()) 

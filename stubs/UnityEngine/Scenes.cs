@@ -132,7 +132,7 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in GameObject.all.ToArray())
                 if (go.sceneData == data && go.transform.parent is null) go.DestroyTree();
             data.isLoaded = false;
-            if (active == data) active = scenes.FirstOrDefault(s => s.isLoaded) ?? active;
+            if (active == data) active = scenes.LastOrDefault(s => s.isLoaded) ?? active;
             sceneUnloaded?.Invoke(new Scene(data));
         }
     }

@@ -220,20 +220,22 @@ namespace UnityEngine
     // Calls a script's message by name, private ones too, with or without its parameter.
     static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> cache = new Dictionary<(Type, string, bool), MethodInfo>();
 
-        internal static MethodInfo Find(Type type, string name)
+        // The overload that takes the argument when one is given, else the one without parameters.
+        static MethodInfo Find(Type type, string name, bool withArg)
         {
-            if (cache.TryGetValue((type, name), out MethodInfo m)) return m;
+            if (cache.TryGetValue((type, name, withArg), out MethodInfo m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(mi => mi.Name == name && mi.GetParameters().Length <= 1);
-            return cache[(type, name)] = m;
+                    .Where(mi => mi.Name == name && mi.GetParameters().Length <= 1)
+                    .OrderBy(mi => mi.GetParameters().Length == (withArg ? 1 : 0) ? 0 : 1).FirstOrDefault();
+            return cache[(type, name, withArg)] = m;
         }
 
         internal static bool Call(object target, string name, object arg = null)
         {
-            MethodInfo m = Find(target.GetType(), name);
+            MethodInfo m = Find(target.GetType(), name, arg != null);
             if (m == null) return false;
             try
             {

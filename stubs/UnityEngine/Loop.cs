@@ -37,6 +37,7 @@ namespace UnityEngine
             internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
             internal Coroutine handle = new Coroutine();
             internal Func<bool> waitsFor;
+            internal int frame;
         }
 
         sealed class Pending
@@ -70,6 +71,7 @@ namespace UnityEngine
         // Runs a coroutine up to its next wait; returns false once it has ended.
         static bool Advance(MonoBehaviour owner, Routine r)
         {
+            r.frame = Time.frameCount;
             while (r.stack.Count > 0)
             {
                 if (!owner.routines.Contains(r)) return false;
@@ -140,7 +142,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in Behaviours(false).ToList())
                 foreach (Routine r in mb.routines.ToList())
-                    if (mb.gameObject.activeInHierarchy && (r.waitsFor == null || r.waitsFor()))
+                    if (r.frame != Time.frameCount && mb.gameObject.activeInHierarchy && (r.waitsFor == null || r.waitsFor()))
                         Advance(mb, r);
             Send("LateUpdate");
             GUI.drawn.Clear();

@@ -35,8 +35,9 @@ namespace UnityEngine
             force = Vector2.zero;
             Vector2 v = velocity;
             if (bodyType == RigidbodyType2D.Static) v = Vector2.zero;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+            // As in Unity, constraints hold Dynamic bodies only; a Kinematic body goes where its velocity takes it.
+            if (bodyType == RigidbodyType2D.Dynamic && (constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+            if (bodyType == RigidbodyType2D.Dynamic && (constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
             velocity = v;
             if (v.x == 0 && v.y == 0) return;
             Vector3 p = transform.position;

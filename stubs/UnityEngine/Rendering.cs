@@ -31,7 +31,7 @@ namespace UnityEngine
 
         static readonly AnimationClip defaultClip = new AnimationClip { name = "Default" };
         Parameters parameters;
-        internal AnimationClip currentClip;
+        internal AnimationClip currentClip = null;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         Parameters Params()

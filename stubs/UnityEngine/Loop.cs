@@ -44,16 +44,19 @@ namespace UnityEngine
         {
             internal MonoBehaviour target;
             internal string method;
-            internal float due, repeat;
+            internal double due;
+            internal float repeat;
         }
 
         static readonly List<Pending> invokes = new List<Pending>();
-        static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
+        static readonly List<(Object obj, double due)> destroys = new List<(Object, double)>();
+        // Time.time is read from this double clock, so a frame stays 0.02 s however long the run.
+        internal static double clock;
 
-        internal static void ScheduleDestroy(Object obj, float due) => destroys.Add((obj, due));
+        internal static void ScheduleDestroy(Object obj, float delay) => destroys.Add((obj, clock + delay));
 
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
-            => invokes.Add(new Pending { target = target, method = method, due = Time.time + delay, repeat = repeat });
+            => invokes.Add(new Pending { target = target, method = method, due = clock + delay, repeat = repeat });
         internal static void CancelInvokes(MonoBehaviour target, string method)
             => invokes.RemoveAll(p => p.target == target && (method == null || p.method == method));
         internal static bool IsInvoking(MonoBehaviour target, string method)
@@ -82,10 +85,10 @@ namespace UnityEngine
                 if (!more) { r.stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested) { r.stack.Push(nested); continue; }
-                float start = Time.time;
+                double start = clock;
                 r.waitsFor = y switch
                 {
-                    WaitForSeconds w => () => Time.time >= start + w.seconds - 1e-5f,
+                    WaitForSeconds w => () => clock >= start + w.seconds - 1e-5f,
                     WaitUntil u => u.predicate,
                     Coroutine c => () => c.done,
                     _ => null,
@@ -126,14 +129,15 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
+            clock += Time.deltaTime;
+            Time.time = (float)clock;
             SceneManager.ProcessQueued();
             Starts();
             Send("FixedUpdate");
             Physics2D.Step(Time.deltaTime);
             Starts();
             Send("Update");
-            foreach (Pending p in invokes.Where(p => p.due <= Time.time + 1e-5f).OrderBy(p => p.due).ToList())
+            foreach (Pending p in invokes.Where(p => p.due <= clock + 1e-5f).OrderBy(p => p.due).ToList())
             {
                 if (!invokes.Contains(p)) continue;
                 if (p.repeat > 0) p.due += p.repeat; else invokes.Remove(p);
@@ -147,7 +151,7 @@ namespace UnityEngine
             Send("LateUpdate");
             GUI.drawn.Clear();
             Send("OnGUI");
-            foreach (var d in destroys.Where(d => d.due <= Time.time + 1e-5f).ToList())
+            foreach (var d in destroys.Where(d => d.due <= clock + 1e-5f).ToList())
             {
                 destroys.Remove(d);
                 Object.DestroyNow(d.obj);

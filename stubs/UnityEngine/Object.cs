@@ -39,7 +39,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;
-            Loop.ScheduleDestroy(obj, Time.time + t);
+            Loop.ScheduleDestroy(obj, t);
         }
 
         internal static void DestroyNow(Object obj)

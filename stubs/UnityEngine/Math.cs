@@ -316,7 +316,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        internal static void InitState(int seed) => rng = new System.Random(seed);
 
         // In [0, 1], both ends included.
         public static float value => (float)(rng.NextInt64(0, (1L << 24) + 1) / (double)(1L << 24));

@@ -194,7 +194,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (t.IsSerializable && !t.IsValueType && !(value is Delegate))
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsValueType && !(value is Delegate))
             {
                 object copy = Create(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -210,8 +210,17 @@ namespace UnityEngine
     {
         internal static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) return false;
-            return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+            if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && CanSerialize(f.FieldType);
+        }
+
+        static bool CanSerialize(Type t)
+        {
+            if (t.IsArray) return t.GetArrayRank() == 1 && CanSerialize(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return CanSerialize(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.IsValueType && t.Namespace == "UnityEngine")
+                || (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly);
         }
 
         internal static void FillDefaults(object target, int depth = 0)
@@ -227,7 +236,7 @@ namespace UnityEngine
                     if (ft == typeof(string)) value = "";
                     else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
-                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft))
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft))
                     {
                         value = Cloning.Create(ft);
                         FillDefaults(value, depth + 1);

@@ -31,7 +31,6 @@ namespace UnityEngine
 
         static readonly AnimationClip defaultClip = new AnimationClip { name = "Default" };
         Parameters parameters;
-        internal AnimationClip currentClip = null;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         Parameters Params()
@@ -57,7 +56,7 @@ namespace UnityEngine
         public bool GetBool(string name) => Params().triggers.Contains(name);
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-            => new[] { new AnimatorClipInfo { clipValue = currentClip ?? defaultClip } };
+            => new[] { new AnimatorClipInfo { clipValue = defaultClip } };
     }
 
     public class Texture : Object

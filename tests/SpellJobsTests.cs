@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
@@ -55,8 +54,7 @@ public class SpellJobsTests : World
 
     static float HP(GameObject go) => go.GetComponent<MobController>().HP;
     static NavMeshAgent2D Nav(GameObject go) => go.GetComponent<NavMeshAgent2D>();
-    static object Heard() => typeof(AudioSource).GetField("lastOneShot", BindingFlags.NonPublic | BindingFlags.Instance)
-        .GetValue(Object.FindObjectOfType<AudioSource>());
+    static object Heard() => Object.FindObjectOfType<AudioSource>().lastOneShot;
 
     [Fact]
     public void CastingChargesThePlayerBloodPlaysTheSoundAndShowsTheSpellWhileOthersCastFree()

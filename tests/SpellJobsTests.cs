@@ -338,7 +338,7 @@ public class SpellJobsTests : World
         var m = Spell<MonoSpell>("Trail", 0, 10);
         m.MonoBehaviour = "SlimePoolCreator";
         m.Use(p.transform, new Vector2(5, 0));
-        var t = p.GetComponentInChildren<SlimePoolCreator>().transform;
+        var t = Object.FindObjectOfType<SlimePoolCreator>().transform;
         Assert.Equal(new[] { "SlimePoolCreator", "Player" }, new[] { t.name, t.parent.name });
         Assert.Equal(new Vector3(5, 0), t.localPosition);
         Assert.Equal(100, HP(p));

@@ -8,13 +8,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         internal AudioClip lastOneShot;
-        internal int oneShots;
 
         // Remembers the clip (a null clip is allowed) and plays nothing.
-        public void PlayOneShot(AudioClip clip)
-        {
-            lastOneShot = clip;
-            oneShots++;
-        }
+        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
     }
 }

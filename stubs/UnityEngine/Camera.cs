@@ -29,18 +29,10 @@ namespace UnityEngine
 
     public enum CursorMode { Auto, ForceSoftware }
 
+    // There is no cursor to draw.
     public static class Cursor
     {
-        internal static Texture2D texture;
-        internal static Vector2 hotspot;
-        internal static CursorMode mode;
-
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-        {
-            Cursor.texture = texture;
-            Cursor.hotspot = hotspot;
-            mode = cursorMode;
-        }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public static class Application

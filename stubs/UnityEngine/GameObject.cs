@@ -18,17 +18,16 @@ namespace UnityEngine
         public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-        internal GameObject(string name, bool clone)
+        public GameObject(string name)
         {
             this.name = name;
             sceneData = SceneManager.SceneForNewObjects;
             all.Add(this);
             Attach(new Transform());
+        }
+        public GameObject(string name, params Type[] components) : this(name)
+        {
+            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform => (Transform)components[0];
@@ -86,7 +85,14 @@ namespace UnityEngine
             if (activeSelfValue == value) return;
             activeSelfValue = value;
             if (value) Activated();
-            else foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(true)) mb.StopAllCoroutines();
+            else StopCoroutinesInTree();
+        }
+
+        void StopCoroutinesInTree()
+        {
+            foreach (Component c in components)
+                if (c is MonoBehaviour mb) mb.StopAllCoroutines();
+            foreach (Transform child in transform.children) child.gameObject.StopCoroutinesInTree();
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
@@ -98,19 +104,6 @@ namespace UnityEngine
                 if (t.gameObject.GetComponent<T>() is T found) return found;
             return default;
         }
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            if (!includeInactive && !activeInHierarchy) return list.ToArray();
-            list.AddRange(GetComponents<T>());
-            foreach (Transform child in transform.children)
-                list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-            return list.ToArray();
-        }
-
-        public bool CompareTag(string t) => tag == t;
-
         public void SendMessage(string methodName, object value = null)
         {
             foreach (Component c in components.ToArray())
@@ -160,9 +153,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string t) => gameObject.CompareTag(t);
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
@@ -196,10 +186,8 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Loop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Loop.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => Loop.CancelInvokes(this, methodName);
-        public bool IsInvoking(string methodName) => Loop.IsInvoking(this, methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Loop.StartRoutine(this, routine);
-        public void StopCoroutine(Coroutine routine) => routines.RemoveAll(r => r.handle == routine);
         public void StopAllCoroutines() => routines.Clear();
     }
 
@@ -232,10 +220,10 @@ namespace UnityEngine
             return cache[(type, name, withArg)] = m;
         }
 
-        internal static bool Call(object target, string name, object arg = null)
+        internal static void Call(object target, string name, object arg = null)
         {
             MethodInfo m = Find(target.GetType(), name, arg != null);
-            if (m == null) return false;
+            if (m == null) return;
             try
             {
                 object result = m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
@@ -246,7 +234,6 @@ namespace UnityEngine
                 // As in Unity, a script's exception is logged and the frame goes on.
                 Debug.LogError(ex.InnerException);
             }
-            return true;
         }
     }
 }

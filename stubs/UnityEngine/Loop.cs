@@ -59,8 +59,6 @@ namespace UnityEngine
             => invokes.Add(new Pending { target = target, method = method, due = clock + delay, repeat = repeat });
         internal static void CancelInvokes(MonoBehaviour target, string method)
             => invokes.RemoveAll(p => p.target == target && (method == null || p.method == method));
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-            => invokes.Any(p => p.target == target && p.method == method);
 
         internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body)
         {
@@ -71,13 +69,13 @@ namespace UnityEngine
             return r.handle;
         }
 
-        // Runs a coroutine up to its next wait; returns false once it has ended.
-        static bool Advance(MonoBehaviour owner, Routine r)
+        // Runs a coroutine up to its next wait; ends it when its body is done.
+        static void Advance(MonoBehaviour owner, Routine r)
         {
             r.frame = Time.frameCount;
             while (r.stack.Count > 0)
             {
-                if (!owner.routines.Contains(r)) return false;
+                if (!owner.routines.Contains(r)) return;
                 IEnumerator top = r.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
@@ -93,11 +91,10 @@ namespace UnityEngine
                     Coroutine c => () => c.done,
                     _ => null,
                 };
-                return true;
+                return;
             }
             r.handle.done = true;
             owner.routines.Remove(r);
-            return false;
         }
 
         static IEnumerable<MonoBehaviour> Behaviours(bool running)

@@ -58,7 +58,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -78,29 +77,16 @@ namespace UnityEngine
             => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
             => (T)Instantiate((Object)original, position, rotation, parent);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T clone = Instantiate(original);
-            Cloning.RootOf(clone)?.transform.SetParent(parent, false);
-            return clone;
-        }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
             => Instantiate(original, position, rotation, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            Object clone = Cloning.Clone(original, go =>
+            => Cloning.Clone(original, go =>
             {
                 if (parent) go.transform.SetParent(parent, false);
                 go.transform.position = position;
                 go.transform.rotation = rotation;
             });
-            return clone;
-        }
-        public static Object Instantiate(Object original)
-        {
-            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            return Cloning.Clone(original, null);
-        }
+        public static Object Instantiate(Object original) => Cloning.Clone(original, null);
     }
 
     // Copies a GameObject tree (or a ScriptableObject) as Instantiate does.
@@ -114,8 +100,7 @@ namespace UnityEngine
             if (original is ScriptableObject so)
             {
                 var copy = (ScriptableObject)Create(so.GetType());
-                var map0 = new Dictionary<Object, Object>();
-                CopyFields(so, copy, map0, false);
+                CopyFields(so, copy, new Dictionary<Object, Object>(), false);
                 copy.name = so.name + "(Clone)";
                 return copy;
             }
@@ -134,7 +119,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name, true);
+            var go = new GameObject(source.name);
             go.layer = source.layer;
             go.tag = source.tag;
             go.activeSelfValue = parent == null ? false : source.activeSelf;

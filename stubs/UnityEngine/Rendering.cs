@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         internal AnimationClip clipValue;
         public AnimationClip clip => clipValue;
-        public float weight => 1f;
     }
 
     public class Animator : Behaviour
@@ -50,10 +49,8 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => Params().floats[name] = value;
         public void SetInteger(string name, int value) => Params().ints[name] = value;
         public void SetTrigger(string name) => Params().triggers.Add(name);
-        public void ResetTrigger(string name) => Params().triggers.Remove(name);
         public float GetFloat(string name) => Params().floats.TryGetValue(name, out float v) ? v : 0f;
         public int GetInteger(string name) => Params().ints.TryGetValue(name, out int v) ? v : 0;
-        public bool GetBool(string name) => Params().triggers.Contains(name);
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
             => new[] { new AnimatorClipInfo { clipValue = defaultClip } };
@@ -181,7 +178,6 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool enableEmission { get; set; } = true;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 }

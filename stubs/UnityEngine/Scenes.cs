@@ -28,7 +28,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
         public bool isLoaded => data != null && data.isLoaded;
-        public bool IsValid() => data != null;
         public GameObject[] GetRootGameObjects()
         {
             SceneData d = data;

@@ -79,7 +79,7 @@ namespace UnityEngine
                 IEnumerator top = r.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception ex) { Debug.LogError(ex); more = false; r.stack.Clear(); }
+                catch (Exception ex) { Debug.LogError(ex); r.stack.Clear(); break; }
                 if (!more) { r.stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested) { r.stack.Push(nested); continue; }

@@ -147,17 +147,16 @@ namespace UnityEngine
             catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
         }
 
-        // Engine components copy all their fields; scripts copy their serialized fields.
-        static void CopyFields(object from, object to, Dictionary<Object, Object> map, bool allFields)
+        // Engine components copy all their state of a type Unity serializes; scripts copy their serialized fields.
+        // Behaviour.enabled is copied too; the engine's own bookkeeping (Component, MonoBehaviour) is not.
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map, bool engine)
         {
-            for (Type t = from.GetType(); t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour)
-                && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Component) && t != typeof(ScriptableObject); t = t.BaseType)
             {
+                if (t == typeof(MonoBehaviour)) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!allFields && !Serialization.IsSerialized(f)) continue;
-                    f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
-                }
+                    if (engine ? !f.IsInitOnly && Serialization.CanSerialize(f.FieldType) : Serialization.IsSerialized(f))
+                        f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
             }
         }
 
@@ -199,7 +198,7 @@ namespace UnityEngine
             return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && CanSerialize(f.FieldType);
         }
 
-        static bool CanSerialize(Type t)
+        internal static bool CanSerialize(Type t)
         {
             if (t.IsArray) return t.GetArrayRank() == 1 && CanSerialize(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return CanSerialize(t.GetGenericArguments()[0]);

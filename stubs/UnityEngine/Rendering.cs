@@ -19,38 +19,18 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        // Not [Serializable], so a clone shares it until its first write, which copies it (see Params()).
-        sealed class Parameters
-        {
-            internal Animator owner;
-            internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-            internal readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-            internal readonly HashSet<string> triggers = new HashSet<string>();
-        }
-
+        // Runtime state, not serialized: a clone starts with no parameters set.
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        readonly HashSet<string> triggers = new HashSet<string>();
         static readonly AnimationClip defaultClip = new AnimationClip { name = "Default" };
-        Parameters parameters;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        Parameters Params()
-        {
-            if (parameters == null) parameters = new Parameters { owner = this };
-            else if (!ReferenceEquals(parameters.owner, this))
-            {
-                var copy = new Parameters { owner = this };
-                foreach (var p in parameters.floats) copy.floats[p.Key] = p.Value;
-                foreach (var p in parameters.ints) copy.ints[p.Key] = p.Value;
-                copy.triggers.UnionWith(parameters.triggers);
-                parameters = copy;
-            }
-            return parameters;
-        }
-
-        public void SetFloat(string name, float value) => Params().floats[name] = value;
-        public void SetInteger(string name, int value) => Params().ints[name] = value;
-        public void SetTrigger(string name) => Params().triggers.Add(name);
-        public float GetFloat(string name) => Params().floats.TryGetValue(name, out float v) ? v : 0f;
-        public int GetInteger(string name) => Params().ints.TryGetValue(name, out int v) ? v : 0;
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public void SetInteger(string name, int value) => ints[name] = value;
+        public void SetTrigger(string name) => triggers.Add(name);
+        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
+        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
             => new[] { new AnimatorClipInfo { clipValue = defaultClip } };

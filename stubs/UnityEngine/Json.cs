@@ -60,15 +60,15 @@ namespace UnityEngine
         }
     }
 
-    // Unity's rules: public or [SerializeField] instance fields (base class first), not [NonSerialized],
-    // static or readonly, of a type Unity serializes; no properties; objects made without a constructor.
+    // Unity's rules (Serialization.IsSerialized, base class first), of a type JSON can hold; no properties;
+    // objects made without a constructor.
     sealed class UnityJsonContractResolver : DefaultContractResolver
     {
         public UnityJsonContractResolver() { IgnoreSerializableInterface = true; }
 
         protected override JsonContract CreateContract(Type t)
         {
-            if (!t.IsPrimitive && !t.IsEnum && t != typeof(string) && !t.IsArray && !IsList(t)
+            if (!t.IsPrimitive && !t.IsEnum && t != typeof(string) && !t.IsArray && !Serialization.IsList(t)
                 && t != typeof(object) && !t.IsAbstract && !(t.Namespace ?? "").StartsWith("System"))
                 return CreateObjectContract(t);
             return base.CreateContract(t);
@@ -97,8 +97,7 @@ namespace UnityEngine
             var names = new HashSet<string>();
             foreach (Type b in chain)
                 foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
-                        && IsSerializable(f.FieldType, false) && names.Add(f.Name))
+                    if (Serialization.IsSerialized(f) && IsSerializable(f.FieldType, false) && names.Add(f.Name))
                         members.Add(f);
             return members;
         }
@@ -117,13 +116,11 @@ namespace UnityEngine
             return p;
         }
 
-        static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
-
         static bool IsSerializable(Type t, bool isElement)
         {
             if ((t.IsPrimitive && t != typeof(IntPtr) && t != typeof(UIntPtr)) || t.IsEnum || t == typeof(string)) return true;
             if (t.IsArray) return !isElement && t.GetArrayRank() == 1 && IsSerializable(t.GetElementType(), true);
-            if (IsList(t)) return !isElement && IsSerializable(t.GetGenericArguments()[0], true);
+            if (Serialization.IsList(t)) return !isElement && IsSerializable(t.GetGenericArguments()[0], true);
             if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.IsAbstract || t.IsInterface || t.IsPointer || t.IsByRef || t.IsGenericTypeDefinition) return false;
             if ((t.Namespace ?? "").StartsWith("System")) return false;
@@ -143,7 +140,7 @@ namespace UnityEngine
                 if (v != null) return v;
                 if (type == typeof(string)) return "";
                 if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-                if (IsList(type)) return Activator.CreateInstance(type);
+                if (Serialization.IsList(type)) return Activator.CreateInstance(type);
                 return null;
             }
 

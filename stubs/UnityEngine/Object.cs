@@ -172,7 +172,7 @@ namespace UnityEngine
                 for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
                 return copy;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (Serialization.IsList(t))
             {
                 var list = (IList)Activator.CreateInstance(t);
                 foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
@@ -198,10 +198,12 @@ namespace UnityEngine
             return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && CanSerialize(f.FieldType);
         }
 
+        internal static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+
         internal static bool CanSerialize(Type t)
         {
             if (t.IsArray) return t.GetArrayRank() == 1 && CanSerialize(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return CanSerialize(t.GetGenericArguments()[0]);
+            if (IsList(t)) return CanSerialize(t.GetGenericArguments()[0]);
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
                 || (t.IsValueType && t.Namespace == "UnityEngine")
                 || (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly);
@@ -219,7 +221,7 @@ namespace UnityEngine
                     object value = null;
                     if (ft == typeof(string)) value = "";
                     else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                    else if (IsList(ft)) value = Activator.CreateInstance(ft);
                     else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft))
                     {
                         value = Cloning.Create(ft);

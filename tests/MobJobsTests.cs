@@ -181,28 +181,30 @@ public class MobJobsTests : World
     static void Kill(int n) { foreach (var e in Enemies().Take(n)) Object.Destroy(e); }
 
     [Fact]
-    public void SpawnerTopsEnemiesUpToTheMaximumOnceBelowHalf()
+    public void SpawnerTopsEnemiesUpToTheMaximumAndFillsAgainOnceTheyAreKilled()
     {
-        var room = new GameObject("Room");
+        PoolPrefab();
+        var room = Zone("Room", Vector3.zero, 400);
         room.SetActive(false);
         var sc = room.AddComponent<SpawningController>();
-        sc.EnemyWave = new SpawningController.Wave { enemies = new[] { Bat() }, spawnRate = 0.1f };
+        var bat = Host.MakePrefab(new GameObject("Bat", typeof(SpriteRenderer), typeof(Animator), typeof(CircleCollider2D), typeof(NavMeshAgent2D)));
+        bat.tag = "Enemy";
+        bat.AddComponent<EnemyController>().vialDropPercentage = 0;
+        bat.AddComponent<AnimatorControllerBasic>();
+        sc.EnemyWave = new SpawningController.Wave { enemies = new[] { bat.transform }, spawnRate = 0.1f };
         sc.spawnPoints = new[] { Obj("Spawn", new Vector3(50, 0, 0)).transform };
         sc.routePoints = new[] { sc.spawnPoints[0], Obj("P1", Vector3.zero).transform, Obj("P2", Vector3.one).transform };
         sc.maxNumOfEmemies = 4;
         room.SetActive(true);
         Assert.Equal(sc.routePoints.OrderBy(t => t.name), sc.randomGeneralRoute.OrderBy(t => t.name));
         Host.Run(1);
-        Assert.Equal(4, Enemies().Length);
-        Assert.Equal(new Vector3(50, 0, 0), Enemies()[0].transform.position);
-        for (int i = 0; i < 2; i++) sc.decrimentTally();
-        Kill(2);
-        Host.Run(1);
+        // Each spawned enemy counts once as it spawns and once as it enters the room.
+        Assert.Equal((2, 4), (Enemies().Length, sc.enemyCount));
+        foreach (var e in Enemies()) e.GetComponent<MobController>().GetHit(-100);
+        Host.Run(1.5f);
         Assert.Equal(2, Enemies().Length);
-        sc.decrimentTally();
-        Kill(1);
-        Host.Run(1);
-        Assert.Equal(4, Enemies().Length);
+        Assert.All(Enemies(), e => Assert.False(e.GetComponent<MobController>().isDead));
+        Assert.Equal(4, sc.enemyCount);
     }
 
     [Fact]
@@ -466,6 +468,10 @@ public class MobJobsTests : World
         Assert.True(bp.Rock.StartBroken && bp != null);
         Host.Run(0.3f);
         Assert.True(bp == null);
+        Assert.False(pm.InBloodPool);
+        Host.Press(KeyCode.D);
+        Host.Step(10);
+        Assert.True(Speed(player) > 80);
     }
 
     [Fact]

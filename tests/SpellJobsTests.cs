@@ -162,10 +162,13 @@ public class SpellJobsTests : World
     {
         var p = Player(Vector3.zero);
         var e = Enemy(250);
+        var crate = new GameObject("Crate", typeof(HitTest), typeof(BoxCollider2D));
+        crate.transform.position = new Vector3(150, 0);
         Host.Step();
         var s = Shot<WallSpell>("Wall", 200, 10, 30, 400);
         s.Use(p.transform, new Vector2(100, 0));
         Host.Run(0.45f);
+        Assert.Equal(Color.white, crate.GetComponent<SpriteRenderer>().color);
         Assert.False(Nav(e).enabled);
         Assert.Equal(70, HP(e));
         Assert.Equal(90, HP(p));

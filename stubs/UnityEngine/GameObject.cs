@@ -123,6 +123,7 @@ namespace UnityEngine
         internal void RemoveComponent(Component c)
         {
             if (c.destroyed) return;
+            if (c is Collider2D collider) Physics2D.EndContacts(x => ReferenceEquals(x, collider));
             if (c is MonoBehaviour mb) mb.Finish();
             c.destroyed = true;
             components.Remove(c);
@@ -131,6 +132,7 @@ namespace UnityEngine
         internal void DestroyTree()
         {
             if (destroyed) return;
+            Physics2D.EndContacts(x => x.transform.IsChildOf(transform));
             foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyTree();
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb) mb.Finish();

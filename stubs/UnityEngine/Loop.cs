@@ -175,12 +175,12 @@ namespace UnityEngine
         /// <summary>Removes every object, scene, prefab, resource and input state; time keeps running.</summary>
         public static void Reset()
         {
+            Physics2D.Reset();
             foreach (GameObject go in GameObject.all.ToArray()) go.DestroyTree();
             GameObject.all.Clear();
             Loop.Clear();
             SceneManager.Reset();
             Resources.assets.Clear();
-            Physics2D.Reset();
             Input.Reset();
             Time.timeScale = 1;
         }

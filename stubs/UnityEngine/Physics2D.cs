@@ -170,8 +170,9 @@ namespace UnityEngine
                     Collider2D a = cols[i], b = cols[j];
                     if (bodies[i] is null && bodies[j] is null || ReferenceEquals(bodies[i], bodies[j])) continue;
                     if (ignoredLayers[a.gameObject.layer & 31, b.gameObject.layer & 31] || ignoredPairs.Contains(Key(a, b))) continue;
-                    if (!shapes[i].Overlaps(shapes[j])) continue;
-                    now[Key(a, b)] = new Contact { a = a, b = b, bodyA = bodies[i], bodyB = bodies[j], trigger = a.isTrigger || b.isTrigger };
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && !MakesContact(bodies[i], bodies[j]) || !shapes[i].Overlaps(shapes[j])) continue;
+                    now[Key(a, b)] = new Contact { a = a, b = b, bodyA = bodies[i], bodyB = bodies[j], trigger = trigger };
                 }
 
             var events = new List<(Contact c, string stage)>();
@@ -185,6 +186,29 @@ namespace UnityEngine
             {
                 Send(c.a, c.trigger, stage, c.b, c.bodyB);
                 Send(c.b, c.trigger, stage, c.a, c.bodyA);
+            }
+        }
+
+        static bool Kinematic(Rigidbody2D rb) => !(rb is null) && rb.bodyType == RigidbodyType2D.Kinematic;
+
+        // A Kinematic body touches only Dynamic bodies, unless a Kinematic side asks for full contacts.
+        static bool MakesContact(Rigidbody2D x, Rigidbody2D y)
+        {
+            if (!Kinematic(x) && !Kinematic(y)) return true;
+            if (Kinematic(x) && x.useFullKinematicContacts || Kinematic(y) && y.useFullKinematicContacts) return true;
+            Rigidbody2D other = Kinematic(x) ? y : x;
+            return !(other is null) && other.bodyType == RigidbodyType2D.Dynamic;
+        }
+
+        // Colliders going away end their contacts at once: both sides get the exit while both can still be read.
+        internal static void EndContacts(Func<Collider2D, bool> leaving)
+        {
+            var ended = contacts.Where(p => leaving(p.Value.a) || leaving(p.Value.b)).ToList();
+            foreach (var pair in ended) contacts.Remove(pair.Key);
+            foreach (var (_, c) in ended)
+            {
+                Send(c.a, c.trigger, "Exit", c.b, c.bodyB);
+                Send(c.b, c.trigger, "Exit", c.a, c.bodyA);
             }
         }
 

@@ -48,6 +48,7 @@ static class Program
         loader.loadingTime = 0.5f;
         loader.loadingScreen = ui.GetComponent<Image>();
         loader.anim = ui.GetComponent<Animator>();
+        loader.fadeIn = true; // as the player scene's inspector sets it: nothing fades out before the first load
 
         player = new GameObject("Player", typeof(SpriteRenderer), typeof(ParticleSystem), typeof(CircleCollider2D));
         player.tag = "Player";

@@ -76,6 +76,11 @@ public class LeechAttack : Projectile
                         attacking = false;
                         Destroy(this.gameObject); // probably smart to destroy this atk once it connects
                     }
+                    else
+                    {
+                        // Phys2DMovement stops a mob with no move input each step, so the dash is kept up.
+                        Caster.GetComponent<Rigidbody2D>().velocity = Direction * SpellInstance.Speed;
+                    }
                 }
             }
             else

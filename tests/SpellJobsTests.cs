@@ -314,6 +314,10 @@ public class SpellJobsTests : World
         }
         Assert.Equal(new[] { 70f, 80f }, new[] { HP(p), lc.HP });
         Assert.Equal(3, Object.FindObjectsOfType<BloodPoolController>().Length);
+        Host.Run(1);
+        Assert.InRange(l.transform.position.x, 56, 62);
+        Assert.True(Nav(l).enabled);
+        Assert.Null(Object.FindObjectOfType<LeechAttack>());
     }
 
     [Fact]

@@ -182,11 +182,13 @@ namespace UnityEngine
                 events.Add((pair.Value, contacts.TryGetValue(pair.Key, out Contact old) && old.trigger == pair.Value.trigger ? "Stay" : "Enter"));
             contacts = now;
 
-            foreach (var (c, stage) in events)
-            {
-                Send(c.a, c.trigger, stage, c.b, c.bodyB);
-                Send(c.b, c.trigger, stage, c.a, c.bodyA);
-            }
+            foreach (var (c, stage) in events) SendBoth(c, stage);
+        }
+
+        static void SendBoth(Contact c, string stage)
+        {
+            Send(c.a, c.trigger, stage, c.b, c.bodyB);
+            Send(c.b, c.trigger, stage, c.a, c.bodyA);
         }
 
         static bool Kinematic(Rigidbody2D rb) => !(rb is null) && rb.bodyType == RigidbodyType2D.Kinematic;
@@ -205,11 +207,7 @@ namespace UnityEngine
         {
             var ended = contacts.Where(p => leaving(p.Value.a) || leaving(p.Value.b)).ToList();
             foreach (var pair in ended) contacts.Remove(pair.Key);
-            foreach (var (_, c) in ended)
-            {
-                Send(c.a, c.trigger, "Exit", c.b, c.bodyB);
-                Send(c.b, c.trigger, "Exit", c.a, c.bodyA);
-            }
+            foreach (var pair in ended) SendBoth(pair.Value, "Exit");
         }
 
         // The message goes to every script on the collider's object, and on its body's object when that is another one.

@@ -51,7 +51,8 @@ public abstract class AttackSpellBase : ActiveSpellBase
 
     protected sealed override void UseAction(Transform caster, Vector2 target)
     {
-
+        // A destroyed or null caster has no position to cast from, so nothing is cast.
+        if (!caster) return;
         SimpleAnimator animator = new GameObject("Spell Animator").AddComponent<SimpleAnimator>();
         animator.GetComponent<SpriteRenderer>().sortingLayerName = "Player";
         animator.Play(Sprites, Vector3.zero, new Vector3(0, 0, 180 + Vector2.SignedAngle(Vector2.right, target - (Vector2)caster.position)), caster);
@@ -64,6 +65,7 @@ public abstract class AttackSpellBase : ActiveSpellBase
 
         Debug.Log("Hit: " + string.Join(", ", Array.ConvertAll(allHit, c2d => c2d.name)));
 
+        int mobHits = 0;
         for (int i = 0; i < allHit.Length; i++)
         {
             if (allHit[i].transform == caster)
@@ -73,9 +75,8 @@ public abstract class AttackSpellBase : ActiveSpellBase
             MobController mobController = allHit[i].GetComponent<MobController>();
             if (mobController)
             {
-                // The hit index i counts skipped caster colliders too, so hit-order falloff and
-                // MaxNumHits count them.
-                ForEachMob(mobController, CalcDamageFalloff(Vector2.Distance(allHit[i].transform.position, caster.position), i));
+                // Only mobs count toward hit-order falloff and MaxNumHits.
+                ForEachMob(mobController, CalcDamageFalloff(Vector2.Distance(allHit[i].transform.position, caster.position), mobHits++));
             }
             else
             {

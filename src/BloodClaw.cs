@@ -34,7 +34,7 @@ public sealed class BloodClaw : Projectile
             else if (c2d.GetComponent<EnemyController>())
             {
                 // The enemy's nav agent is turned off during the pull, and re-enabled with a new
-                // path below.
+                // path below once the pull's 2 s timeout has passed.
                 c2d.GetComponent<NavMeshAgent2D>().enabled = false;
                 c2d.GetComponent<Phys2DMovement>().ApplyPullingForce((Transform)Caster.transform, 9000 + 1, 64, 2);
             }
@@ -50,8 +50,7 @@ public sealed class BloodClaw : Projectile
             NavMeshAgent2D agent = c2d.GetComponent<NavMeshAgent2D>();
             if (agent)
             {
-                agent.enabled = true;
-                agent.ChangePath();
+                agent.GetComponent<EnemyController>().Invoke("EnableNav", 2);
             }
             Destroy(this.gameObject);
         }

@@ -22,13 +22,13 @@ public class BossWave : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // After the cast, every frame destroys any blood pools among the victims; nothing ends
-        // this component or clears casted.
+        // After the cast, every frame destroys any blood pools among the victims, skipping those
+        // already destroyed; nothing ends this component or clears casted.
         if(casted)
         {
             for(int i = 0; i < Victims.Length; i++)
             {
-                if (Victims[i].GetComponent<BloodPoolPhysics>())
+                if (Victims[i] && Victims[i].GetComponent<BloodPoolPhysics>())
                 {
                     Destroy(Victims[i].gameObject);
                 }

@@ -25,8 +25,7 @@ public class WallAttack : MonoBehaviour
         MobController mc = c2d.collider.GetComponent<MobController>();
         if (mc)
         {
-            Debug.LogWarning("this is always does 10 damage, fix me");
-            SpellInstance.ForEachMob(mc, 10f);
+            SpellInstance.ForEachMob(mc, SpellInstance.Damage);
         }
     }
 

@@ -37,6 +37,18 @@ public class PhysicsJobsTests : World
         swipe.Use(behind.transform, new Vector2(30, 0));
         Assert.Equal(80, hit.HP);
         Assert.Equal(70, pc.HP);
+        // The old spell base counts only mob hits toward MaxNumHits.
+        var old = ScriptableObject.CreateInstance<OldCast>();
+        old.Damage = 20; old.MaxNumHits = 1;
+        old.Hits = new[] { player, post, hit.gameObject }.Select(g => g.GetComponent<Collider2D>()).ToArray();
+        old.Use(pc, new Vector2(30, 0));
+        Assert.Equal(60, hit.HP);
+    }
+
+    class OldCast : AttackSpellBase
+    {
+        public Collider2D[] Hits;
+        protected override Collider2D[] PhysCast(Transform caster, Vector2 target) => Hits;
     }
 
     [Fact]

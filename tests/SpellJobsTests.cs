@@ -205,7 +205,7 @@ public class SpellJobsTests : World
         w.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         w.GetComponent<WallAttack>().Launch(s, new Vector2(45, 0), Vector2.right, p.GetComponent<MobController>());
         Host.Run(0.2f);
-        Assert.Equal(90, HP(e));
+        Assert.Equal(70, HP(e));
         Assert.True(e.transform.position.y > 31);
         Host.Run(0.5f);
         Assert.False(w);
@@ -221,6 +221,8 @@ public class SpellJobsTests : World
         Host.Run(1);
         Assert.Null(Object.FindObjectOfType<BloodClaw>());
         Assert.InRange(e.transform.position.x, 50, 75);
+        Assert.False(Nav(e).enabled);
+        Host.Run(1.5f);
         Assert.True(Nav(e).enabled);
     }
 

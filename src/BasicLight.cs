@@ -24,7 +24,7 @@ public class BasicLight : MonoBehaviour
 	private float oldIntensity;
 	private float targetIntensity;
 	private float currentTransitionTime;
-	private float t;
+	private float t = 1;
 	private Light li;
     void Start()
     {
@@ -43,15 +43,16 @@ public class BasicLight : MonoBehaviour
 					currentTransitionTime = Random.Range (minTransitionTime, maxTransitionTime);
 					t = 0;
 				} else {
-					// t starts at 0, so the first frame picks a target before any fade.
+					// t starts at 1, so the first frame picks a target before any fade.
 					t += (1 / currentTransitionTime) * Time.deltaTime;
 					li.intensity = Mathf.Lerp (oldIntensity, targetIntensity, t);
 				}
 			}
 		} else {
-			GetComponent<TextMesh> ().hideFlags = HideFlags.None;
-			GetComponent<MeshRenderer> ().hideFlags = HideFlags.None;
-			GetComponent<CanvasRenderer> ().hideFlags = HideFlags.None;
+			// Only the renderers the object has are shown again.
+			if (GetComponent<TextMesh> ()) GetComponent<TextMesh> ().hideFlags = HideFlags.None;
+			if (GetComponent<MeshRenderer> ()) GetComponent<MeshRenderer> ().hideFlags = HideFlags.None;
+			if (GetComponent<CanvasRenderer> ()) GetComponent<CanvasRenderer> ().hideFlags = HideFlags.None;
 			if (flickerEnabled) {
 				li.intensity = (minIntensity + maxIntensity) / 2;
 			}

@@ -68,7 +68,9 @@ public class BloodMimic : MonoBehaviour
     {
         if (col.GetComponent<MobController>())
         {
-            if (!col.isTrigger)
+            // Each object is recorded once, so the player's re-entry or second collider does not
+            // set off the attack again; the player is never removed from the list.
+            if (!col.isTrigger && !currentEnemies.Contains(col.gameObject))
             {
 
                 currentEnemies.Add(col.gameObject);
@@ -106,13 +108,13 @@ public class BloodMimic : MonoBehaviour
                 if (col.GetComponent<EnemyController>())
                 {
                     // If the lowered speed would still exceed maxSpeed it snaps to maxSpeed,
-                    // otherwise it drops by AccelerationMod, e.g. 5 with mod 1 and max 3 gives 3,
-                    // then 2.
+                    // otherwise it drops by AccelerationMod while it stays at 10 or more, the trap
+                    // pools' floor, e.g. 40 with mod 10 and max 20 gives 20, then 10 and stays.
                     if(col.GetComponent<NavMeshAgent2D>().speed - AccelerationMod > col.GetComponent<EnemyController>().maxSpeed)
                     {
                         col.GetComponent<NavMeshAgent2D>().speed = col.GetComponent<EnemyController>().maxSpeed;
                     }
-                    else
+                    else if (col.GetComponent<NavMeshAgent2D>().speed - AccelerationMod >= 10f)
                     {
                         col.GetComponent<NavMeshAgent2D>().speed -= AccelerationMod;
                     }
@@ -123,7 +125,7 @@ public class BloodMimic : MonoBehaviour
                     {
                         col.GetComponent<NavMeshAgent2D>().speed = col.GetComponent<BossController>().maxSpeed;
                     }
-                    else
+                    else if (col.GetComponent<NavMeshAgent2D>().speed - AccelerationMod >= 10f)
                     {
                         col.GetComponent<NavMeshAgent2D>().speed -= AccelerationMod;
                     }

@@ -80,7 +80,8 @@ public class BloodPoolHealing : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        // Runs for any collider leaving, not only the player, so any exit resets the heal delay.
+        // Only the player leaving resets the heal delay.
+        if (!other.GetComponent<PlayerController>()) return;
         healing = false;
         delayCount = 0f;
         healIncrementDelayCount = 0f;

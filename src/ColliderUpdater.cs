@@ -54,12 +54,12 @@ public class ColliderUpdater : MonoBehaviour
     {
         if (AutoUpdate)
         {
-            // Only a sprite change triggers Refresh. A flip change alone needs a manual Refresh
-            // call.
+            // Only a change to another sprite triggers Refresh; a cleared sprite keeps the last
+            // shape. A flip change alone needs a manual Refresh call.
             if (SR.sprite != LastSprite)
             {
                 LastSprite = SR.sprite;
-                Refresh();
+                if (LastSprite) Refresh();
             }
         }
     }

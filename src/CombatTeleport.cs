@@ -46,9 +46,9 @@ public class CombatTeleport : MonoBehaviour
 
 		Object objectToSpawn = Resources.Load("Blood Pool");
 		Instantiate(objectToSpawn, transform.position, Quaternion.identity);
-		// Stops BufferDist short of the hit. Example: hit at 80 with buffer 10 moves 70; with no
-		// hit it moves 190.
-		transform.position += (dist - BufferDist) * dir;
+		// Stops BufferDist short of the hit, never backwards. Example: hit at 80 with buffer 10
+		// moves 70; a hit at 5 moves 0; with no hit it moves 190.
+		transform.position += Mathf.Clamp(dist - BufferDist, 0, Distance) * dir;
 		Instantiate(objectToSpawn, transform.position, Quaternion.identity);
 	}
 }

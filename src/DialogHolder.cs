@@ -19,6 +19,7 @@ public class DialogHolder : MonoBehaviour
     
 	private DialogManager DM;
     private bool PromptActive;
+    private bool PlayerInside;
 
 	private void Start()
 	{
@@ -36,6 +37,11 @@ public class DialogHolder : MonoBehaviour
             PromptActive = false;
             DM.DisplayText(Dialog, IsFlavorText);
         }
+        // Key-up holds for one frame only, so flavor text polls R here, not in the physics step.
+        if(PlayerInside && IsFlavorText && !DM.DialogActive && Input.GetKeyUp(KeyCode.R))
+        {
+            DM.DisplayText(Dialog, IsFlavorText);
+        }
         if(DM.DialogActive && Input.GetKeyDown(KeyCode.T))
         {
             DM.ClearDisplay();
@@ -45,16 +51,11 @@ public class DialogHolder : MonoBehaviour
 
     void OnTriggerStay2D(Collider2D collision)
     {
-        // Flavor text only appears on R while no other dialog is open.
-        if(IsFlavorText && !DM.DialogActive)
+        // Flavor text only appears on R while no other dialog is open; Update polls R while the
+        // player is inside.
+        if(collision.GetComponent<PlayerController>())
         {
-            if(Input.GetKeyUp(KeyCode.R))
-            {
-                if(collision.GetComponent<PlayerController>())
-                {
-                    DM.DisplayText(Dialog, IsFlavorText);              
-                }
-            }
+            PlayerInside = true;
         }
     }
 
@@ -95,6 +96,10 @@ public class DialogHolder : MonoBehaviour
     {
         // Leaving with the prompt still open only hides the prompt; otherwise it clears the
         // display and may turn a one-time holder off.
+        if(collision.GetComponent<PlayerController>())
+        {
+            PlayerInside = false;
+        }
         if(PromptActive)
         {
             if(collision.GetComponent<PlayerController>())

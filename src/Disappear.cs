@@ -7,6 +7,7 @@ public class Disappear : MonoBehaviour
 {
     public float FadeSpeed = 1.0f;
     private bool FadingIn = true;
+    private int Inside;
 	private SpriteRenderer SR;
 	
 	void Awake()
@@ -39,12 +40,14 @@ public class Disappear : MonoBehaviour
 	
 	void OnTriggerEnter2D(Collider2D col)
 	{
+		Inside++;
 		FadingIn = false;
 	}
 	
 	void OnTriggerExit2D(Collider2D col)
 	{
-		FadingIn = true;
+		// Fades back in only once the last collider inside has left.
+		FadingIn = --Inside <= 0;
 	}
 
 }

@@ -35,7 +35,8 @@ public static class Extensions
 	public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
 	{
 		T component = gameObject.GetComponent<T>();
-		if (component is null)
+		// Unity's == also catches the editor's placeholder for a missing component.
+		if (component == null)
 		{
 			component = gameObject.AddComponent<T>();
 		}

@@ -11,8 +11,9 @@ public class Pitfall : MonoBehaviour
     {
         if(LastActivation + 5f < Time.time)
         {
-            // Throws if the collider has no MobController in its parents.
+            // Colliders with no MobController in their parents, such as spell hitboxes, are ignored.
             MobController mc = collision.GetComponentInParent<MobController>();
+            if (!mc) return;
             mc.state = MobController.State.Falling;
             print(mc.state);
 

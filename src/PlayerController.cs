@@ -64,7 +64,7 @@ public class PlayerController : MobController
         if (Controls.GetInputDown(Controls.Name.Heal)) GetComponent<VialManager>().UseVial();
 
         // Called every frame, so a SavePosition is queued each frame and each one records the
-        // position at the time it runs, one second later.
+        // position at the time it runs, one second later, unless the player is falling by then.
         Invoke("SavePosition", 1f);
     }
 
@@ -76,7 +76,9 @@ public class PlayerController : MobController
 
     void SavePosition()
     {
-        SavedPosition = transform.position;
+        // A fall keeps the last spot before the pit, so RecallPosition does not return into it.
+        if (state != State.Falling)
+            SavedPosition = transform.position;
     }
 
     public void RecallPosition()
@@ -153,14 +155,10 @@ public class PlayerController : MobController
         }
 
         int col; //region collider
-        // Region colliders are named with integers; any other trigger stay sets the region to 0.
+        // Region colliders are named with integers; any other trigger leaves the region alone.
         if (Int32.TryParse(collider.name, out col))
         {
             quad = col;
-        }
-        else
-        {
-            quad = 0;
         }
 
     }

@@ -74,6 +74,12 @@ public class RegularPolygonRenderer : MonoBehaviour
         }
     }
 
+    // Builds do not run OnValidate, so LR is also taken here for SetAlpha and Rebuild.
+    void Awake()
+    {
+        LR = GetComponent<LineRenderer>();
+    }
+
     // Update is called once per frame
     void Update()
     {
@@ -83,7 +89,7 @@ public class RegularPolygonRenderer : MonoBehaviour
     private void OnValidate()
     {
     
-      // LR is assigned only here, so SetAlpha and Rebuild depend on OnValidate having run first.
+      // In the editor OnValidate may run before Awake, so LR is taken here as well.
       LR = GetComponent<LineRenderer>();
       CreatePoints();
   

@@ -16,15 +16,22 @@ public class RockCracker : MonoBehaviour
     {
         Scene = gameObject.scene;
         // Kept alive across loads; the handlers below show it only while its home scene is loaded.
+        // A reload of that scene has a new handle, so it is matched by name, and the rocks the
+        // reload builds give way to the kept ones.
         DontDestroyOnLoad(gameObject);
         SceneManager.sceneLoaded += (s, m) =>
         {
-            if (s == Scene)
+            if (this && s.name == Scene.name)
+            {
                 gameObject.SetActive(true);
+                foreach (RockCracker rc in FindObjectsOfType<RockCracker>())
+                    if (rc.Scene == s && s != Scene)
+                        Destroy(rc.gameObject);
+            }
         };
         SceneManager.sceneUnloaded += (s) =>
         {
-            if (s == Scene)
+            if (this && s.name == Scene.name)
                 gameObject.SetActive(false);
         };
         if (StartBroken) Break();

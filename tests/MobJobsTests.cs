@@ -346,6 +346,7 @@ public class MobJobsTests : World
     {
         var deer = Deer(new Vector3(200, -500, 0));
         var player = GameObject.Find("Player");
+        Zone("Grass", new Vector3(200, 0, 0), 50);
         Host.Step(3);
         Assert.Null(deer.transform.parent);
         player.transform.position = new Vector3(200, 0, 0);
@@ -532,9 +533,17 @@ public class MobJobsTests : World
         var player = Player(new Vector3(200, 0, 0));
         var mimic = Zone("Mimic", Vector3.zero, 40, typeof(SpriteRenderer), typeof(BloodMimic));
         mimic.GetComponent<BloodMimic>().spellsTable = Table(Aoe("MimicAttack"));
+        mimic.GetComponent<BloodMimic>().AccelerationMod = 5;
+        var bat = Obj("Bat", Vector3.zero, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(NavMeshAgent2D), typeof(EnemyController));
+        bat.GetComponent<NavMeshAgent2D>().speed = 40;
+        Host.Step();
+        player.transform.position = Vector3.zero;
+        Host.Step();
+        player.transform.position = new Vector3(200, 0, 0);
         Host.Step();
         player.transform.position = Vector3.zero;
         Host.Run(0.7f);
+        Assert.Equal(10, bat.GetComponent<NavMeshAgent2D>().speed);
         Assert.Equal(100, player.GetComponent<PlayerController>().HP);
         Host.Run(0.1f);
         Assert.Equal(85, player.GetComponent<PlayerController>().HP);

@@ -142,6 +142,8 @@ public class PropJobsTests : World
         Host.Run(0.5f);
         Assert.True(p.transform.position == at);
         Assert.True(p.transform.localScale.x < 0.1f);
+        pc.RecallPosition();
+        Assert.True(p.transform.position.x < at.x);
         pc.StopFalling();
         Host.Run(0.5f);
         Assert.Equal(MobController.State.Walk, pc.state);

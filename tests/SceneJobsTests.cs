@@ -145,7 +145,10 @@ public class SceneJobsTests : World
         Assert.Empty(Object.FindObjectsOfType<RockCracker>());
         Load("Cave");
         var shown = Object.FindObjectsOfType<RockCracker>();
-        Assert.Equal(3, shown.Length);
-        Assert.Empty(shown.Intersect(rocks));
+        Assert.Equal(rocks, shown);
+        Assert.Equal(new[] { false, false, true }, shown.Select(r => r.GetComponent<EdgeCollider2D>().enabled));
+        SceneManager.UnloadSceneAsync("Cave");
+        Host.Step();
+        Assert.Empty(Object.FindObjectsOfType<RockCracker>());
     }
 }

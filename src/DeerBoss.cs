@@ -80,11 +80,12 @@ public class DeerBoss : BossController
 
     /// <summary>
     /// Instead of destroying the object, defeat shows the victory message and unlocks the exit
-    /// door.
+    /// door; pending attack steps are cancelled.
     /// </summary>
     public override void Die()
     {
         state = MobController.State.Dead;
+        CancelInvoke();
         GameVictoryMessage.SetActive(true);
         BossExit.GetComponent<Doorway>().UnlockDoor();
     }
@@ -153,6 +154,9 @@ public class DeerBoss : BossController
         {
             currentDirection = AnimControl.GetDirection();
         }
+
+        // A defeated boss picks no more patterns.
+        if (isDead) return;
 
         // Each flag latches once; after this the combo and super phases return only through their
         // Invoke timers.

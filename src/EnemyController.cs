@@ -269,20 +269,21 @@ public class EnemyController : MobController
         if (roomManager != null)
         {
             routePoints = new List<Vector3>();
+            currentPoint = 0;
             var tempList = new List<Vector3>();
             foreach (Transform point in roomManager.routePoints)
             {
                 tempList.Add(point.position);
             }
-            // Random draw without replacement shuffles the points; an empty room throws at
-            // tempList[0].
+            // Random draw without replacement shuffles the points; an empty room leaves the route
+            // empty.
             while (tempList.Count > 1)
             {
                 int idx = UnityEngine.Random.Range(0, tempList.Count);
                 routePoints.Add(tempList[idx]);
                 tempList.RemoveAt(idx);
             }
-            routePoints.Add(tempList[0]);
+            if (tempList.Count > 0) routePoints.Add(tempList[0]);
         }
     }
 
@@ -312,6 +313,7 @@ public class EnemyController : MobController
         {
             PlayerLeft();
             player = null;
+            ability = false;
             AreaOfAwareness /= AwarenessModifier;
             // Leaving resets stopping distance to 1, while entry set it to distanceAway so the
             // enemy halts at attack range.

@@ -76,7 +76,7 @@ public class MimicBoss : BossController {
 
         Physics2D.IgnoreLayerCollision(14,15);
 
-        this.player = FindObjectOfType<PlayerController>().gameObject;
+        this.player = FindObjectOfType<PlayerController>()?.gameObject;
         // Starting route is 0 to 3: chase the player, walk the list forward, walk it backward, or
         // pick random points.
         this.route = rnd.Next(4);
@@ -113,7 +113,7 @@ public class MimicBoss : BossController {
         // overlapping pools.
         if(this.touchingBloodPools < 1) {
             GameObject blood = (Instantiate(Resources.Load("Blood Pool") as GameObject,
-                this.transform.position, new Quaternion(0, 0, 0, 0)) as GameObject);
+                this.transform.position, Quaternion.identity) as GameObject);
 
             this.pools.Enqueue(blood.GetComponent<BloodPoolPhysics>());
             blood.GetComponent<BloodPoolPhysics>().BossPool = true;
@@ -136,7 +136,7 @@ public class MimicBoss : BossController {
         switch(route) {
             case 0:
                 if(this.player == null) {
-                    this.player = FindObjectOfType<PlayerController>().gameObject;
+                    this.player = FindObjectOfType<PlayerController>()?.gameObject;
                 }
 
                 if(this.player == null) {
@@ -193,7 +193,8 @@ public class MimicBoss : BossController {
 
     private void DominoEffect() {
         // Pools are exploded half a second apart in queue order; each ExplodeFirst call dequeues
-        // one.
+        // one. A chain still running is rescheduled, so no more calls are pending than pools.
+        CancelInvoke("ExplodeFirst");
         for(int i = 0; i < this.pools.Count; i++) {
             Invoke("ExplodeFirst", i * 0.5f);
         }

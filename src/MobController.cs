@@ -80,9 +80,9 @@ public class MobController : MonoBehaviour
 
     protected virtual void Update()
     {
-        // Only these two types get Walk and Idle from their rigidbody velocity; other mobs set
-        // their own state.
-        if(this is DeerBoss || this is PlayerController) {
+        // Only these two types get Walk and Idle from their rigidbody velocity, unless flinching;
+        // other mobs set their own state.
+        if((this is DeerBoss || this is PlayerController) && state != State.Flinch) {
             if((this.gameObject.GetComponent<Rigidbody2D>().velocity) != Vector2.zero) {
                 this.oldPos = this.gameObject.transform.position;
                 this.state = State.Walk;

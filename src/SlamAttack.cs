@@ -26,8 +26,8 @@ public class SlamAttack : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // The owner is the first MobController found in the scene, not a parent of this object.
-        Owner = FindObjectOfType<MobController>();
+        // The owner is the mob this slam sits under.
+        Owner = GetComponentInParent<MobController>();
 
         unlocksManager = GameObject.FindObjectOfType<UnlocksManager>();
         if (unlocksManager.CHEnemies == 1)

@@ -52,9 +52,9 @@ public class SpawningController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Checked every frame while below the threshold, so several SpawnWave coroutines can run
-        // at once.
-        if(enemyCount < spawnLimitor)
+        // Checked every frame while below the threshold; the state check keeps a second SpawnWave
+        // from starting while one runs.
+        if(enemyCount < spawnLimitor && state != SpawnState.SPAWNING)
         {
             StartCoroutine(SpawnWave(EnemyWave));
         }
@@ -112,7 +112,7 @@ public class SpawningController : MonoBehaviour
         enemyCount += 1;
     }
     /// <summary>
-    /// Shuffles routePoints into randomGeneralRoute; routePoints needs at least one entry.
+    /// Shuffles routePoints into randomGeneralRoute; no routePoints give an empty route.
     /// </summary>
     private void CreateRoute()
     {
@@ -122,13 +122,13 @@ public class SpawningController : MonoBehaviour
         while (source.Count > 1)
         {
             // get a random number smaller than the size.
-            int idx = new System.Random().Next(0, source.Count);
+            int idx = Random.Range(0, source.Count);
             // add the "random" element and remove from the source.
             randomGeneralRoute.Add(source[idx]);
             source.RemoveAt(idx);
         }
         // add the last element
-        randomGeneralRoute.Add(source[0]);
+        if (source.Count > 0) randomGeneralRoute.Add(source[0]);
     
     }
 

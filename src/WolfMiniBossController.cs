@@ -28,7 +28,7 @@ public class WolfMiniBossController : EnemyController {
     }
 
     public override void Die() {
-        Instantiate(BossSpell, this.transform.position, Quaternion.Euler(0, 0, 0));
+        Instantiate(BossSpell, this.transform.position, Quaternion.Euler(0, 0, 0)).SetActive(true);
         FindObjectOfType<AquireSpell>().gameObject.SetActive(true);
 
         base.Die();
@@ -39,8 +39,8 @@ public class WolfMiniBossController : EnemyController {
     }
 
     /// <summary>
-    /// True when the ray toward the player hits the player and an enemy or pitfall is also hit
-    /// closer than the player.
+    /// True when the ray toward the player hits the player and another enemy or a pitfall is also
+    /// hit closer than the player.
     /// </summary>
     private bool ShouldUseWall() {
         Collider2D[] hits = Array.ConvertAll(
@@ -54,7 +54,7 @@ public class WolfMiniBossController : EnemyController {
                         + Math.Pow(this.transform.position.y - this.player.transform.position.y, 2));
 
             foreach(Collider2D hit in hits) {
-                if(hit.gameObject.GetComponent<EnemyController>() || hit.gameObject.GetComponent<Pitfall>()) 
+                if(hit.gameObject != this.gameObject && (hit.gameObject.GetComponent<EnemyController>() || hit.gameObject.GetComponent<Pitfall>())) 
                     if(this.CloserThan(hit.transform.position, (float) dist)) {
                         return true;
                     }

@@ -54,6 +54,7 @@ public class ControlJobsTests : World
         room.AddComponent<SpawningController>().routePoints = new[] { point };
         room.SetActive(true);
         var spider = Enemy<SpiderController>(Vector3.zero, 20, 40);
+        spider.currentPoint = 2; // left over from a room with more points
         var bite = Spell<Probe>("Bite");
         spider.spellName = "Bite";
         spider.spellsTable = Table(bite);
@@ -77,6 +78,7 @@ public class ControlJobsTests : World
         Host.Step(2);
         Assert.Equal(20, spider.navi.speed);
         Assert.Equal(new Vector2(200, 0), spider.navi.destination);
+        Assert.False(spider.ability);
     }
 
     [Fact]
@@ -146,19 +148,23 @@ public class ControlJobsTests : World
     public void EnemyWheelAndSlamHurtThePlayerDoubleAtCritLevelOne()
     {
         var unlocks = new GameObject("Unlocks").AddComponent<UnlocksManager>();
-        void Wheel(Vector3 at) => Trigger("Wheel", at, 4).AddComponent<MeleeAttackWheel>().transform.parent = Enemy<SpiderController>(at, 0, 1).transform;
-        Wheel(Vector3.zero);
+        Transform Wheel(Vector3 at) => Trigger("Wheel", at, 4).AddComponent<MeleeAttackWheel>().transform.parent = Enemy<SpiderController>(at, 0, 1).transform;
+        var spider = Wheel(Vector3.zero);
         var player = Player(Vector3.zero).GetComponent<PlayerController>();
         Host.Step(2);
         Assert.Equal(90, player.HP, 3);
         unlocks.CHEnemies = 1;
-        Trigger("Slam", Vector3.zero, 4).AddComponent<SlamAttack>().Damage = 5;
+        SlamAttack Slam(Transform owner) { var s = Trigger("Slam", Vector3.zero, 4).AddComponent<SlamAttack>(); s.Damage = 5; s.transform.parent = owner; return s; }
+        Slam(spider);
         Host.Step(3);
         Assert.Equal(80, player.HP, 3);
         Wheel(new Vector3(100, 0, 0));
         player.transform.position = new Vector3(100, 0, 0);
         Host.Step(2);
         Assert.Equal(60, player.HP, 3);
+        Slam(player.transform); // the player's own slam, over the first spider
+        Host.Step(3);
+        Assert.Equal((60f, 90f), (player.HP, spider.GetComponent<MobController>().HP));
     }
 
     [Fact]
@@ -177,7 +183,6 @@ public class ControlJobsTests : World
     public void WolfCastsItsWallOnlyWhenAnEnemyStandsBetweenItAndThePlayer()
     {
         var wolf = Enemy<WolfMiniBossController>(Vector3.zero, 0, 100);
-        wolf.gameObject.layer = 2; // Ignore Raycast: else its own sight circle counts as an enemy in the way
         wolf.WallRange = 200;
         var wall = Spell<Probe>("WallSpell");
         wolf.spellsTable = Table(wall);
@@ -189,5 +194,14 @@ public class ControlJobsTests : World
         wall.Uses = 0;
         Host.Run(1.5f);
         Assert.Equal(0, wall.Uses);
+        Host.AddResource("Blood Pool", Host.MakePrefab(new GameObject("Blood Pool")));
+        var gift = Trigger("Gift", Vector3.zero, 4);
+        gift.AddComponent<AquireSpell>().Spell = Spell<Probe>("Gift");
+        gift.SetActive(false);
+        Set(wolf, "BossSpell", gift);
+        wolf.vialDropPercentage = 1;
+        wolf.GetHit(-100);
+        Host.Step();
+        Assert.True(GameObject.Find("Gift(Clone)") && GameObject.Find("Blood Pool(Clone)"));
     }
 }

@@ -86,6 +86,9 @@ public class MobJobsTests : World
         slime.transform.position = new Vector3(500, 0, 0);
         Host.Run(1);
         Assert.Equal(37, pc.HP, 3);
+        pc.GetHit(-7);
+        Host.Step();
+        Assert.Equal(Color.red, player.GetComponent<SpriteRenderer>().color);
     }
 
     [Fact]
@@ -205,6 +208,12 @@ public class MobJobsTests : World
         Assert.Equal(2, Enemies().Length);
         Assert.All(Enemies(), e => Assert.False(e.GetComponent<MobController>().isDead));
         Assert.Equal(4, sc.enemyCount);
+        // Spawned outside the room, each counts once: one spawn a second, not one a frame below the threshold.
+        sc.EnemyWave.spawnRate = 1;
+        sc.spawnPoints[0].position = new Vector3(900, 0, 0);
+        foreach (var e in Enemies()) e.GetComponent<MobController>().GetHit(-100);
+        Host.Run(1.5f);
+        Assert.Single(Enemies());
     }
 
     [Fact]
@@ -369,6 +378,17 @@ public class MobJobsTests : World
     }
 
     [Fact]
+    public void BeatenDeerStartsNoNewAttack()
+    {
+        var deer = Deer(new Vector3(200, -500, 0));
+        deer.GetHit(-100);
+        Host.Step();
+        GameObject.Find("Player").transform.position = new Vector3(200, 0, 0);
+        Host.Step(3);
+        Assert.False(deer.isAttacking);
+    }
+
+    [Fact]
     public void DeerWalksToTheSixthSectionForItsSuperAttackAtQuarterHealth()
     {
         var deer = Deer(new Vector3(200, 0, 0));
@@ -444,6 +464,31 @@ public class MobJobsTests : World
         Host.Step(2);
         Assert.True(portal.activeSelf);
         Assert.Equal(2, Object.FindObjectsOfType<AquireSpell>().Length);
+    }
+
+    [Fact]
+    public void MimicChainsThatOverlapExplodeNoMorePoolsThanQueued()
+    {
+        PoolPrefab(Spell<ControlJobsTests.Probe>("PoolAttack")); // harmless, so the mimic walks on
+        Camera(Vector3.zero);
+        Player(new Vector3(3000, 0, 0));
+        Obj("Pickup", new Vector3(0, 900, 0), typeof(AquireSpell)).GetComponent<AquireSpell>().Spell = Spell<Claw>("Gift");
+        MimicBoss m = null;
+        Load("Lair", () =>
+        {
+            m = Body("Mimic", Vector3.zero, typeof(MimicBoss)).GetComponent<MimicBoss>();
+            m.GetComponent<NavMeshAgent2D>().speed = 100;
+            m.GetComponent<NavMeshAgent2D>().acceleration = 1000;
+        });
+        m.route = 1;
+        m.currentPoint = null;
+        m.routePoints.Add(Obj("P", new Vector3(600, 0, 0)).transform);
+        var log = new System.IO.StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(log);
+        Host.Run(14);
+        Console.SetOut(stdout);
+        Assert.DoesNotContain("Queue empty", log.ToString());
     }
 
     [Fact]

@@ -18,7 +18,7 @@ public class WolfMiniBossController : EnemyController {
     }
 
     public override void ReactToPlayer() {
-        if(ShouldUseWall()) {
+        if(this.player && ShouldUseWall()) {
             spellsTable["WallSpell"].Use(this.transform, this.player.transform.position);
         }
 

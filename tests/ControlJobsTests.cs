@@ -184,6 +184,7 @@ public class ControlJobsTests : World
     {
         var wolf = Enemy<WolfMiniBossController>(Vector3.zero, 0, 100);
         wolf.WallRange = 200;
+        wolf.attackDuration = wolf.reactionTime; // a reaction is always pending
         var wall = Spell<Probe>("WallSpell");
         wolf.spellsTable = Table(wall);
         var enemy = Enemy<SpiderController>(new Vector3(30, 0, 0), 0, 4);
@@ -194,6 +195,13 @@ public class ControlJobsTests : World
         wall.Uses = 0;
         Host.Run(1.5f);
         Assert.Equal(0, wall.Uses);
+        var log = new System.IO.StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
+        GameObject.Find("Player").transform.position = new Vector3(500, 0, 0); // leaves with a reaction pending
+        Host.Run(1);
+        System.Console.SetOut(stdout);
+        Assert.DoesNotContain("NullReference", log.ToString());
         Host.AddResource("Blood Pool", Host.MakePrefab(new GameObject("Blood Pool")));
         var gift = Trigger("Gift", Vector3.zero, 4);
         gift.AddComponent<AquireSpell>().Spell = Spell<Probe>("Gift");

@@ -195,13 +195,8 @@ public class ControlJobsTests : World
         wall.Uses = 0;
         Host.Run(1.5f);
         Assert.Equal(0, wall.Uses);
-        var log = new System.IO.StringWriter();
-        var stdout = System.Console.Out;
-        System.Console.SetOut(log);
         GameObject.Find("Player").transform.position = new Vector3(500, 0, 0); // leaves with a reaction pending
-        Host.Run(1);
-        System.Console.SetOut(stdout);
-        Assert.DoesNotContain("NullReference", log.ToString());
+        Assert.DoesNotContain("NullReference", RunLogged(1));
         Host.AddResource("Blood Pool", Host.MakePrefab(new GameObject("Blood Pool")));
         var gift = Trigger("Gift", Vector3.zero, 4);
         gift.AddComponent<AquireSpell>().Spell = Spell<Probe>("Gift");

@@ -484,12 +484,7 @@ public class MobJobsTests : World
         m.route = 1;
         m.currentPoint = null;
         m.routePoints.Add(Obj("P", new Vector3(600, 0, 0)).transform);
-        var log = new System.IO.StringWriter();
-        var stdout = Console.Out;
-        Console.SetOut(log);
-        Host.Run(14);
-        Console.SetOut(stdout);
-        Assert.DoesNotContain("Queue empty", log.ToString());
+        Assert.DoesNotContain("Queue empty", RunLogged(14));
     }
 
     [Fact]

@@ -55,6 +55,16 @@ public abstract class World
         throw new MissingFieldException(target.GetType().Name, field);
     }
 
+    /// <summary>Runs the engine for the given seconds and returns what it logged.</summary>
+    protected static string RunLogged(float seconds)
+    {
+        var log = new System.IO.StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(log);
+        try { Host.Run(seconds); } finally { Console.SetOut(stdout); }
+        return log.ToString();
+    }
+
     protected static void Tap(KeyCode key)
     {
         Host.Press(key);

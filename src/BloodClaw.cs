@@ -15,7 +15,7 @@ public sealed class BloodClaw : Projectile
             if (Caster.gameObject.GetComponent<EnemyController>()){
                 if (c2d.GetComponent<PlayerController>())
                 {
-                    c2d.GetComponent<Phys2DMovement>().ApplyPullingForce((Transform)Caster.transform, 9000 + 1, 64, 2);
+                    c2d.GetComponent<Phys2DMovement>().ApplyPullingForce(Caster.transform, 9000 + 1, 64, 2);
                     
                 }
                 else if (c2d.GetComponent<UnityEngine.Tilemaps.TilemapCollider2D>())
@@ -36,7 +36,7 @@ public sealed class BloodClaw : Projectile
                 // The enemy's nav agent is turned off during the pull, and re-enabled with a new
                 // path below once the pull's 2 s timeout has passed.
                 c2d.GetComponent<NavMeshAgent2D>().enabled = false;
-                c2d.GetComponent<Phys2DMovement>().ApplyPullingForce((Transform)Caster.transform, 9000 + 1, 64, 2);
+                c2d.GetComponent<Phys2DMovement>().ApplyPullingForce(Caster.transform, 9000 + 1, 64, 2);
             }
             else if (c2d.GetComponent<UnityEngine.Tilemaps.TilemapCollider2D>())
             {

@@ -58,7 +58,7 @@ public class MimicBoss : BossController {
             }
         }
 
-        GameObject blood = (Instantiate(Resources.Load("Blood Pool") as GameObject) as GameObject);
+        GameObject blood = Instantiate(Resources.Load("Blood Pool") as GameObject);
 
         blood.transform.position = this.transform.position;
     }
@@ -112,8 +112,8 @@ public class MimicBoss : BossController {
         // A new pool is dropped only when the boss stands on none, leaving a trail with no
         // overlapping pools.
         if(this.touchingBloodPools < 1) {
-            GameObject blood = (Instantiate(Resources.Load("Blood Pool") as GameObject,
-                this.transform.position, Quaternion.identity) as GameObject);
+            GameObject blood = Instantiate(Resources.Load("Blood Pool") as GameObject,
+                this.transform.position, Quaternion.identity);
 
             this.pools.Enqueue(blood.GetComponent<BloodPoolPhysics>());
             blood.GetComponent<BloodPoolPhysics>().BossPool = true;

@@ -45,7 +45,7 @@ public class EasterEgg : MonoBehaviour
     {
 
         // Runs once per instance; every enabled EasterEgg in a scene starts its own attempt.
-        System.Diagnostics.Process p = Skyrim();
+        Skyrim();
     }
 
 

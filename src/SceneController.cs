@@ -25,7 +25,6 @@ public class SceneController : MonoBehaviour
         if (currentNumBloodPools >= maxNumBloodPools)
         {
             GameObject pool = bloodPools.Dequeue();
-            BloodPoolController bpc = pool.GetComponent<BloodPoolController>();
             if (pool.GetComponent<BloodPoolController>())
             {
                 // Destroying the pool runs its OnDestroy, which lowers currentNumBloodPools.

@@ -14,7 +14,7 @@ public class SlamAttackSpawner : MonoBehaviour
     void Start()
     {
 
-        unlocksManager = GameObject.FindObjectOfType<UnlocksManager>();;
+        unlocksManager = GameObject.FindObjectOfType<UnlocksManager>();
         if (unlocksManager.CHEnemies == 1)
         {
             CH_Phase_1 = true;

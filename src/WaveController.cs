@@ -176,7 +176,7 @@ public class WaveController : MonoBehaviour
     void SpawnMiniBoss(Transform _miniBoss)
     {
         // The mini-boss is not added to StillAlive, so it does not hold the wave open.
-        Transform miniBoss = Instantiate(_miniBoss, bossSpawnPoint.position, Quaternion.Euler(0f, 0f, 0f));
+        Instantiate(_miniBoss, bossSpawnPoint.position, Quaternion.Euler(0f, 0f, 0f));
     }
 
     int getEnemyCount()

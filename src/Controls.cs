@@ -48,13 +48,13 @@ public static class Controls
         {
             Mappings = new Dictionary<Name, ControlSet>();
 
-            foreach (string acl in System.IO.File.ReadAllLines(MAPPING_FILE))
+            foreach (string line in System.IO.File.ReadAllLines(MAPPING_FILE))
             {
                 // Only a '#' in the first column marks a comment. An indented '#' is parsed as
                 // JSON.
-                if (string.IsNullOrWhiteSpace(acl) || acl[0] == '#') continue;
+                if (string.IsNullOrWhiteSpace(line) || line[0] == '#') continue;
 
-                ControlSet cs = JsonUtility.FromJson<ControlSet>(acl);
+                ControlSet cs = JsonUtility.FromJson<ControlSet>(line);
                 Mappings[cs.Name] = cs;
             }
         }
@@ -67,7 +67,7 @@ public static class Controls
 
     private static void GenerateDefaultMapping()
     {
-        Dictionary<Name, ControlSet> filler = new Dictionary<Name, ControlSet>() {
+        Mappings = new Dictionary<Name, ControlSet>() {
             { Name.Accept, new ControlSet(
                 Name.Accept,
                 new KeyCode[] { KeyCode.Return },
@@ -178,7 +178,6 @@ public static class Controls
             },
         };
 
-        Mappings = filler;
         // I don't know how to CHAM values to an array without writing the number of variables x;
         ControlSet[] set = new ControlSet[Mappings.Values.Count];
         Mappings.Values.CopyTo(set, 0);

@@ -22,19 +22,18 @@ public class PhysicsAttack : MonoBehaviour
 
     void OnTriggerEnter2D (Collider2D col)
     {
-        bool blah = false;
+        bool bossPool = false;
 
         // caster must be set or this throws.
         BloodPoolPhysics bloodAttack = caster.gameObject.GetComponent<BloodPoolPhysics>();
-        BloodPoolPhysics bossAttack = bloodAttack;
 
-        if (bloodAttack != null && bossAttack.BossPool)
+        if (bloodAttack != null && bloodAttack.BossPool)
         {
-            blah = true;
+            bossPool = true;
  
         }
 
-        if (((!blah && !col.gameObject.GetComponent<PlayerController>()) || (blah)) || bossAttack == null || !col.GetComponent<PlayerController>())
+        if (((!bossPool && !col.gameObject.GetComponent<PlayerController>()) || (bossPool)) || bloodAttack == null || !col.GetComponent<PlayerController>())
         {
             // Trigger colliders are skipped so sensor volumes do not take the hit.
             if (!col.isTrigger)

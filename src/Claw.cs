@@ -23,18 +23,18 @@ public class Claw : PhysCastSpellBase
 
         // Returns a one-element array holding the last player found in that order, or a null entry
         // if none.
-        Collider2D[] returnString = new Collider2D[1];
+        Collider2D[] result = new Collider2D[1];
 
         foreach (Collider2D item in cols)
         {
             if (item.gameObject.GetComponent<PlayerController>())
             {
-                returnString[0] = item;
+                result[0] = item;
 
             }
         }
 
-        return returnString;
+        return result;
     }
 
     public override bool ForEachMob(MobController mc, float damage)

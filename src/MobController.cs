@@ -58,7 +58,7 @@ public class MobController : MonoBehaviour
 
     protected virtual void Awake() {
         if(Bellow)
-            Invoke("AAAAAAAAAAA", 10);
+            Invoke("PlayBellow", 10);
     }
 
     protected virtual void Start()
@@ -192,14 +192,14 @@ public class MobController : MonoBehaviour
     public virtual void Die()
     {
         // Plays the bellow at death and cancels the delayed one so it doesn't play again.
-        this.AAAAAAAAAAA();
-        CancelInvoke("AAAAAAAAAAA");
+        this.PlayBellow();
+        CancelInvoke("PlayBellow");
         if (!DeathSound)
             DeathSound = Resources.Load<AudioClip>("enemy_death");
         FindObjectOfType<AudioSource>().PlayOneShot(DeathSound);
     }
 
-    private void AAAAAAAAAAA() {
+    private void PlayBellow() {
         FindObjectOfType<AudioSource>().PlayOneShot(Bellow);
     }
 

@@ -11,10 +11,10 @@ public class SuperSecretScriptOWO : MonoBehaviour
         if (Input.GetKeyDown("k"))
         {
             // The manager's own array, so the writes below change the stored state directly.
-            bool[] doorsLocked = SceneLockManager.Instance.doorsUnlocked;
-            for (int i = 0; i < doorsLocked.Length; i++)
+            bool[] doorsUnlocked = SceneLockManager.Instance.doorsUnlocked;
+            for (int i = 0; i < doorsUnlocked.Length; i++)
             {
-                doorsLocked[i] = true;  // unlock all doors
+                doorsUnlocked[i] = true;  // unlock all doors
             }
 
             GameObject[] doors = GameObject.FindGameObjectsWithTag("Door");
@@ -26,7 +26,7 @@ public class SuperSecretScriptOWO : MonoBehaviour
                 {
                     // True for every index after the loop above; a door index outside the array
                     // throws.
-                    if (doorsLocked[door.index]) // unlock door if current scene has unlocked doors
+                    if (doorsUnlocked[door.index]) // unlock door if current scene has unlocked doors
                     {
                         door.UnlockDoor();
                     }

@@ -66,10 +66,10 @@ public sealed class WallProj : Projectile
         // be null for bodies without one.
         if (Launched && Caster.gameObject.GetComponent<PlayerController>())
         {
-            Rigidbody2D Names = c2d.collider.GetComponent<Rigidbody2D>();
-            if (Names != null && Names.name != this.Caster.name)
+            Rigidbody2D rb = c2d.collider.GetComponent<Rigidbody2D>();
+            if (rb != null && rb.name != this.Caster.name)
             {
-                navMeshA.Add(Names.GetComponent<NavMeshAgent2D>());
+                navMeshA.Add(rb.GetComponent<NavMeshAgent2D>());
                 for (int i = 0; i < navMeshA.Count; i++)
                 {
 

@@ -57,7 +57,7 @@ public class PropJobsTests : World
         return h;
     }
 
-    [Fact] // J32
+    [Fact]
     public void DialogPromptShowsTextOnRAndTClosesIt()
     {
         var dm = Dialogs();
@@ -80,7 +80,7 @@ public class PropJobsTests : World
         Assert.False(dm.DialogActive);
     }
 
-    [Fact] // J32
+    [Fact]
     public void AreaTextShowsOnEntryFlavorTextOnlyOnRAndOneTimeHoldersTurnOff()
     {
         var dm = Dialogs();
@@ -108,7 +108,7 @@ public class PropJobsTests : World
         Assert.False(dm.DialogActive);
     }
 
-    [Fact] // J34
+    [Fact]
     public void MobWalkingIntoAPitFallsShrinksAndDiesAndPitsShareACooldown()
     {
         Host.Run(5); // clears the shared 5 s cooldown of earlier tests
@@ -128,7 +128,7 @@ public class PropJobsTests : World
         Assert.True(late.transform.localScale == Vector3.one);
     }
 
-    [Fact] // J34
+    [Fact]
     public void FallingPlayerIgnoresMoveInputUntilStopFallingAndRecallsItsSavedPosition()
     {
         Host.Run(5);
@@ -154,7 +154,7 @@ public class PropJobsTests : World
         Assert.True(p.transform.position == at);
     }
 
-    [Fact] // J36
+    [Fact]
     public void AnimatedSpritePlaysItsLoopsWithTheColliderFollowingTheFlippedFramesThenEnds()
     {
         var go = new GameObject("Slash", typeof(SimpleAnimator), typeof(ColliderUpdater));
@@ -182,7 +182,7 @@ public class PropJobsTests : World
         Assert.True(go == null);
     }
 
-    [Fact] // J36
+    [Fact]
     public void ColliderFlipNeedsARefreshAndNeverFlipsTwice()
     {
         var cu = new GameObject("Hitbox", typeof(SpriteRenderer)).AddComponent<ColliderUpdater>();
@@ -201,7 +201,7 @@ public class PropJobsTests : World
         Assert.Equal(Outline(8, 4), pc.points);
     }
 
-    [Fact] // J36
+    [Fact]
     public void AnimatorFollowsThePlayersStateFacingAndAttackDiagonal()
     {
         var p = Player(Vector3.zero);
@@ -235,7 +235,7 @@ public class PropJobsTests : World
         Assert.Equal("B", ac.GetDirection());
     }
 
-    [Fact] // J37
+    [Fact]
     public void CartMovesFromItsStartTowardItsDestinationOverDurationAndOnPast()
     {
         var dest = new GameObject("End");
@@ -252,7 +252,7 @@ public class PropJobsTests : World
         Assert.Equal(50, cart.transform.position.y, 1);
     }
 
-    [Fact] // J37
+    [Fact]
     public void RoofFadesOutWhileEnteredAndBackInAfterLeaving()
     {
         var roof = Box("Roof", Vector3.zero, 40);
@@ -271,7 +271,7 @@ public class PropJobsTests : World
         Assert.True(sr.color.a >= 1);
     }
 
-    [Fact] // J37
+    [Fact]
     public void LightFlickersWithinItsRangeUnlessFlickerIsOff()
     {
         var li = new GameObject("Torch").AddComponent<BasicLight>().GetComponent<Light>();
@@ -289,7 +289,7 @@ public class PropJobsTests : World
         Assert.Equal(1, lamp.GetComponent<Light>().intensity);
     }
 
-    [Fact] // J37
+    [Fact]
     public void PolygonOutlineRebuildsClockwiseFromTheTopAndRotates()
     {
         var poly = new GameObject("Range").AddComponent<RegularPolygonRenderer>();
@@ -307,7 +307,7 @@ public class PropJobsTests : World
         Assert.Equal(90, poly.transform.eulerAngles.z, 1);
     }
 
-    [Fact] // J37
+    [Fact]
     public void CollisionEventFiresOnceWhenSomethingBumpsIn()
     {
         var crate = Box("Crate", Vector3.zero, 40, trigger: false).AddComponent<SimpleCollision>();
@@ -318,7 +318,7 @@ public class PropJobsTests : World
         Assert.Equal(1, hits);
     }
 
-    [Fact] // J37
+    [Fact]
     public void PseudoPhysicsSpeedsUpToMaxSpeedAndCoastsToAStop()
     {
         var p = Player(Vector3.zero);
@@ -338,7 +338,7 @@ public class PropJobsTests : World
         Assert.True(Moved() < 0.01f);
     }
 
-    [Fact] // J38
+    [Fact]
     public void HierarchyNameAndGetOrAddComponent()
     {
         var room = new GameObject("Room");
@@ -353,7 +353,7 @@ public class PropJobsTests : World
         Assert.Same(lr, door.GetComponent<LineRenderer>());
     }
 
-    [Fact] // J38
+    [Fact]
     public void FlagTestsForAllAndAnyFlags()
     {
         var mode = TargetMode.Range | TargetMode.LineStatic;
@@ -365,7 +365,7 @@ public class PropJobsTests : World
         Assert.False(mode.HasAnyFlags((TargetMode)0));
     }
 
-    [Fact] // J39
+    [Fact]
     public void EasterEggStartsTheFirstGameExecutableFoundElseNull()
     {
         string dir = Directory.CreateTempSubdirectory("egg").FullName, cwd = Environment.CurrentDirectory;

@@ -108,12 +108,12 @@ public class SceneJobsTests : World
         });
         Load("Room");
         Host.Step();
-        var rooms = Object.FindObjectOfType<SpawningController>();
+        var room = Object.FindObjectOfType<SpawningController>();
         var enemy = Object.FindObjectOfType<EnemyController>();
-        Assert.Equal(1, rooms.enemyCount);
+        Assert.Equal(1, room.enemyCount);
         enemy.GetHit(-100);
         Host.Step();
-        Assert.Equal(0, rooms.enemyCount);
+        Assert.Equal(0, room.enemyCount);
         Assert.Equal((Vector2)enemy.transform.position, (Vector2)GameObject.Find("Blood Pool(Clone)").transform.position);
     }
 

@@ -63,7 +63,7 @@ public class LeechAttack : Projectile
                 {
                     gameObject.transform.position = Caster.transform.position;
                     float currentDist = Vector3.Distance(originalPosition, Caster.position);
-                        // The dash ends at the spell's range or at the first solid hit, whichever
+                    // The dash ends at the spell's range or at the first solid hit, whichever
                     // comes first.
                     if (currentDist >= SpellInstance.Range || currentDist >= targetDist)
                     { // reset speeds
